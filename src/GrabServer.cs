@@ -41,6 +41,7 @@ namespace GrabServer
 	    if (plist != null) {
 		MyApp.ClearClientList(plist);
 		MyApp.delete((void*)plist);
+		m_hWndClients = null;
 	    }
 	}
 
@@ -129,8 +130,8 @@ namespace GrabServer
 	    // a GUI window is modal over the grabber, so ...
 
 	    MyApp.ShowWindow(m_hWndMain, mode);	// SHOW(NORMAL or MAXIMIZE)/HIDE
-	    // Disabling the minimized window also keeps its child windows inactive.
-	    if (mode == MyApp.SW_MINIMIZE)
+	    // Disabling the hidden window also keeps its child windows inactive.
+	    if (mode == MyApp.SW_HIDE)
 		// Window has been hidden, therefore all children must be inactive too
 		MyApp.EnableWindow(m_hWndMain, 0);	// (de-)activate windows
 	    else

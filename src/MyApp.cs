@@ -7,7 +7,7 @@ namespace GrabServer
     public static unsafe partial class MyApp {
 	public static int	m_GlobalTransferID;	// shared by every server of this process
 
-	public const int	SW_MINIMIZE = 6;
+	public const int	SW_HIDE = 0;
 	public const uint	SWP_NOSIZE = 1;
 	public const uint	SWP_NOMOVE = 2;
 	public static readonly HWND__*	HWND_TOPMOST = (HWND__*)(-1);

@@ -101,7 +101,7 @@ public unsafe class GrabServerTests : CGrabServer
 	    m_hWndMain = (HWND__*)0x10;
 	    ShowServerWindow(1);
 	    Assert.True(MyApp.m_ShowCmd[0x10] == 1 && MyApp.m_Enabled[0x10]);
-	    ShowServerWindow(MyApp.SW_MINIMIZE);
+	    ShowServerWindow(MyApp.SW_HIDE);
 	    BringServerWindowToTop();
 	    SetForegroundServerWindow();
 	    Assert.False(MyApp.m_Enabled[0x10]);
@@ -113,8 +113,7 @@ public unsafe class GrabServerTests : CGrabServer
 	{
 	    m_hWndClients = Node(Node(null));
 	    Dispose();
-	    Assert.True(m_bDisposing);
-	    m_hWndClients = null;
+	    Assert.True(m_bDisposing && m_hWndClients == null);	// xunit's Dispose() then frees nothing again
 	}
 
 	[Fact]
