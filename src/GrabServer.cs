@@ -130,7 +130,6 @@ namespace GrabServer
 	    // a GUI window is modal over the grabber, so ...
 
 	    MyApp.ShowWindow(m_hWndMain, mode);	// SHOW(NORMAL or MAXIMIZE)/HIDE
-	    // Disabling the hidden window also keeps its child windows inactive.
 	    if (mode == MyApp.SW_HIDE)
 		// Window has been hidden, therefore all children must be inactive too
 		MyApp.EnableWindow(m_hWndMain, 0);	// (de-)activate windows
