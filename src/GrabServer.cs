@@ -3,9 +3,6 @@ using System.Runtime.InteropServices;
 using std;
 
 
-using char_t = System.Byte;
-
-
 // ---- public classes and enumerations defined in this managed code file ----
 
 namespace GrabServer
@@ -22,7 +19,7 @@ namespace GrabServer
 	public abstract void startDisplay();
 	[return: MarshalAs(UnmanagedType.U1)]
 	public abstract bool grab();
-	public abstract unsafe char_t* getImageRAW(out int width, out int height, out int colordepth, out bool pBottomUp);
+	public abstract unsafe byte* getImageRAW(out int width, out int height, out int colordepth, out bool pBottomUp);
 	[return: MarshalAs(UnmanagedType.U1)]
 	public abstract bool getSettingData(out string data);
 	[return: MarshalAs(UnmanagedType.U1)]
