@@ -36,7 +36,7 @@ namespace GrabServer
 
 	    if (plist != null) {
 		MyApp.ClearClientList(plist);
-		MyApp.delete((void*)plist);
+		MyApp.delete(plist);
 		m_hWndClients = null;
 	    }
 	}
@@ -82,7 +82,7 @@ namespace GrabServer
 	    }
 	    // Each call raises the shared counter first, so back-to-back calls yield consecutive IDs
 	    // offset by 0xF0000; a counter of 5 gives 0xF0005.
-	    return (int)(0xF0000 + MyApp.m_GlobalTransferID);	// some magic value
+	    return 0xF0000 + MyApp.m_GlobalTransferID;	// some magic value
 	}
 
 	
@@ -116,7 +116,7 @@ namespace GrabServer
 	    ret = (UInt32)((lWidth * lHeight * BitsPerPixel)/8 + 40);
 	    // Eight-bit images also carry a 256-entry palette of four bytes each.
 	    if (8 == BitsPerPixel)
-		ret += (UInt32)1024;
+		ret += 1024;
 	    return ret;
 	}
 	

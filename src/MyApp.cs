@@ -19,7 +19,7 @@ namespace GrabServer
 
 	    while (p != null) {
 		NativeWindowList*	pNext = p->pNext;
-		delete((void*)p);
+		delete(p);
 		p = pNext;
 	    }
 	    plist->hWnd = null;
