@@ -77,9 +77,7 @@ namespace GrabServer
 	    // gets the unexpected-result code and leaves the counter alone.
 	    if (wParam != m_StartTicks)
 		return (int)GRBSRV_RESULTCODES.GRBSRV_E_UNEXPECTED;
-	    unsafe {
-		MyApp.m_GlobalTransferID++;
-	    }
+	    MyApp.m_GlobalTransferID++;
 	    // Each call raises the shared counter first, so back-to-back calls yield consecutive IDs
 	    // offset by 0xF0000; a counter of 5 gives 0xF0005.
 	    return 0xF0000 + MyApp.m_GlobalTransferID;	// some magic value
