@@ -32,11 +32,9 @@ namespace GrabServer
 
 	unsafe void DestroyClientList()
 	{
-	    NativeWindowList*	plist = m_hWndClients;
-
-	    if (plist != null) {
-		MyApp.ClearClientList(plist);
-		MyApp.delete(plist);
+	    if (m_hWndClients != null) {
+		MyApp.ClearClientList(m_hWndClients);
+		MyApp.delete(m_hWndClients);
 		m_hWndClients = null;
 	    }
 	}
