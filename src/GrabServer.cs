@@ -177,7 +177,7 @@ namespace GrabServer
 	protected unsafe HWND__*	m_hWndMain;
 	
 	// === protected virtual methods
-	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 	    // The client list is freed only from Dispose(true), never from a finalizer path.
 	    if (disposing)
